@@ -63,7 +63,7 @@ namespace AppServer
         private static List<string> Filas(string ProviderName)
         {
             List<string> filas;
-            if (!proveedores.TryGetValue(ProviderName ?? "", out filas))
+            if (!proveedores.TryGetValue(ProviderName, out filas))
             {
                 throw new FaultException("El proveedor " + ProviderName + " no existe");
             }
