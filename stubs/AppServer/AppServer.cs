@@ -175,7 +175,7 @@ namespace AppServer
         {
             Registrar("EjecutarSQL", (object)pDataIN);
             string sql = Convert.ToString(pDataIN.ElementAtOrDefault(0));
-            if (sql.Trim() == "")
+            if (sql == "")
             {
                 pDataOUT = new object[0];
                 pStError = "La sentencia SQL está vacía";
