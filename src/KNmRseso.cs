@@ -15,7 +15,7 @@ namespace KNmRsesoBD
     {
         /// <summary>
         /// The channel is replaced each time Set_Appserver runs, including during a reconnect, so
-        /// every call uses whatever channel was built last.
+        /// every call uses whatever channel was built last; the one it replaces is aborted.
         /// </summary>
         private ServiceReference.IKNmRsesoWCF com;
 
@@ -304,13 +304,13 @@ namespace KNmRsesoBD
             {
                 p_data_out = 0;
                 p_txtError = e2.Message;
-                return 0;
+                return 1;
             }
             catch (TimeoutException e3)
             {
                 p_data_out = 0;
                 p_txtError = e3.Message;
-                return 0;
+                return 1;
             }
             catch (Exception e8)
             {
@@ -565,6 +565,11 @@ namespace KNmRsesoBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
+
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
 
             com = new ServiceWrapper<ServiceReference.IKNmRsesoWCF>(valueA, valueB).Channel;
         }
