@@ -144,23 +144,23 @@ namespace KNmRsesoBD
 
         public object AS_DataRequest(string ProviderName, object Data)
         {
-            object[] inventario;
+            object[] _Data;
 
             // Anything other than DBNull is cast to object[], so a non-array value throws
             // InvalidCastException, which the try below does not cover.
             if (!(Data is DBNull))
             {
-                inventario = ((object[])Data);
+                _Data = ((object[])Data);
             }
             else
             {
-                inventario = new object[1];
-                inventario[0] = "";
+                _Data = new object[1];
+                _Data[0] = "";
             }
 
             try
             {
-                return com.AS_DataRequest(ProviderName, inventario);
+                return com.AS_DataRequest(ProviderName, _Data);
             }
             catch (FaultException e1)
             {
@@ -169,7 +169,7 @@ namespace KNmRsesoBD
             catch (CommunicationException)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, inventario);
+                return com.AS_DataRequest(ProviderName, _Data);
             }
             catch (TimeoutException q)
             {
