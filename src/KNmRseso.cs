@@ -173,7 +173,7 @@ namespace KNmRsesoBD
             }
             catch (TimeoutException q)
             {
-                throw new COMException(q.GetType().FullName + Message);
+                throw new COMException(q.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e3)
             {
@@ -198,7 +198,7 @@ namespace KNmRsesoBD
             }
             catch (TimeoutException q)
             {
-                throw new COMException(q.GetType().FullName + Message);
+                throw new COMException(q.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e4)
             {
@@ -223,7 +223,7 @@ namespace KNmRsesoBD
             }
             catch (TimeoutException q)
             {
-                throw new COMException(q.GetType().FullName + Message);
+                throw new COMException(q.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e5)
             {
@@ -248,7 +248,7 @@ namespace KNmRsesoBD
             }
             catch (TimeoutException q)
             {
-                throw new COMException(q.GetType().FullName + Message);
+                throw new COMException(q.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e6)
             {
@@ -272,7 +272,7 @@ namespace KNmRsesoBD
             }
             catch (TimeoutException q)
             {
-                throw new COMException(q.GetType().FullName + Message);
+                throw new COMException(q.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e7)
             {
@@ -347,11 +347,11 @@ namespace KNmRsesoBD
             }
             catch (CommunicationException e2)
             {
-                throw new COMException(e2.GetType().FullName + Message);
+                throw new COMException(e2.GetType().FullName + MensajeInactividad);
             }
             catch (TimeoutException q)
             {
-                throw new COMException(q.GetType().FullName + Message);
+                throw new COMException(q.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e9)
             {
@@ -363,7 +363,7 @@ namespace KNmRsesoBD
         /// This shared text is shown for communication failures and timeouts in the methods that do
         /// not retry, in place of the exception's own message.
         /// </summary>
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string MensajeInactividad = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
         public DateTime BuscarFechaServidor()
         {
@@ -377,11 +377,11 @@ namespace KNmRsesoBD
             }
             catch (CommunicationException e2)
             {
-                throw new COMException(e2.GetType().FullName + "  " + Message);
+                throw new COMException(e2.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException q)
             {
-                throw new COMException(q.GetType().FullName + "  " + Message);
+                throw new COMException(q.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e3)
             {
@@ -401,11 +401,11 @@ namespace KNmRsesoBD
             }
             catch (CommunicationException e2)
             {
-                throw new COMException(e2.GetType().FullName + "  " + Message);
+                throw new COMException(e2.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException q)
             {
-                throw new COMException(q.GetType().FullName + "  " + Message);
+                throw new COMException(q.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e4)
             {
@@ -429,11 +429,11 @@ namespace KNmRsesoBD
             }
             catch (CommunicationException e2)
             {
-                throw new COMException(e2.GetType().FullName + "  " + Message);
+                throw new COMException(e2.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException q)
             {
-                throw new COMException(q.GetType().FullName + "  " + Message);
+                throw new COMException(q.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e5)
             {
@@ -456,11 +456,11 @@ namespace KNmRsesoBD
             }
             catch (CommunicationException e2)
             {
-                throw new COMException(e2.GetType().FullName + "  " + Message);
+                throw new COMException(e2.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException q)
             {
-                throw new COMException(q.GetType().FullName + "  " + Message);
+                throw new COMException(q.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e6)
             {
@@ -481,11 +481,11 @@ namespace KNmRsesoBD
             }
             catch (CommunicationException e2)
             {
-                throw new COMException(e2.GetType().FullName + "  " + Message);
+                throw new COMException(e2.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (TimeoutException q)
             {
-                throw new COMException(q.GetType().FullName + "  " + Message);
+                throw new COMException(q.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e3)
             {
