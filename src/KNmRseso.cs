@@ -171,9 +171,9 @@ namespace KNmRsesoBD
                 InicializaServer();
                 return com.AS_DataRequest(ProviderName, _Data);
             }
-            catch (TimeoutException q)
+            catch (TimeoutException ex)
             {
-                throw new COMException(q.GetType().FullName + MensajeInactividad);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e3)
             {
@@ -196,9 +196,9 @@ namespace KNmRsesoBD
                 InicializaServer();
                 return com.AS_GetProviderNames();
             }
-            catch (TimeoutException q)
+            catch (TimeoutException ex)
             {
-                throw new COMException(q.GetType().FullName + MensajeInactividad);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e4)
             {
@@ -221,9 +221,9 @@ namespace KNmRsesoBD
                 InicializaServer();
                 return com.AS_GetParams(ProviderName, ref OwnerData);
             }
-            catch (TimeoutException q)
+            catch (TimeoutException ex)
             {
-                throw new COMException(q.GetType().FullName + MensajeInactividad);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e5)
             {
@@ -246,9 +246,9 @@ namespace KNmRsesoBD
                 InicializaServer();
                 return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
-            catch (TimeoutException q)
+            catch (TimeoutException ex)
             {
-                throw new COMException(q.GetType().FullName + MensajeInactividad);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e6)
             {
@@ -270,9 +270,9 @@ namespace KNmRsesoBD
             {
                 throw new COMException(e2.Message);
             }
-            catch (TimeoutException q)
+            catch (TimeoutException ex)
             {
-                throw new COMException(q.GetType().FullName + MensajeInactividad);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e7)
             {
@@ -349,9 +349,9 @@ namespace KNmRsesoBD
             {
                 throw new COMException(e2.GetType().FullName + MensajeInactividad);
             }
-            catch (TimeoutException q)
+            catch (TimeoutException ex)
             {
-                throw new COMException(q.GetType().FullName + MensajeInactividad);
+                throw new COMException(ex.GetType().FullName + MensajeInactividad);
             }
             catch (Exception e9)
             {
@@ -379,9 +379,9 @@ namespace KNmRsesoBD
             {
                 throw new COMException(e2.GetType().FullName + "  " + MensajeInactividad);
             }
-            catch (TimeoutException q)
+            catch (TimeoutException ex)
             {
-                throw new COMException(q.GetType().FullName + "  " + MensajeInactividad);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e3)
             {
@@ -403,9 +403,9 @@ namespace KNmRsesoBD
             {
                 throw new COMException(e2.GetType().FullName + "  " + MensajeInactividad);
             }
-            catch (TimeoutException q)
+            catch (TimeoutException ex)
             {
-                throw new COMException(q.GetType().FullName + "  " + MensajeInactividad);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e4)
             {
@@ -431,9 +431,9 @@ namespace KNmRsesoBD
             {
                 throw new COMException(e2.GetType().FullName + "  " + MensajeInactividad);
             }
-            catch (TimeoutException q)
+            catch (TimeoutException ex)
             {
-                throw new COMException(q.GetType().FullName + "  " + MensajeInactividad);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e5)
             {
@@ -458,9 +458,9 @@ namespace KNmRsesoBD
             {
                 throw new COMException(e2.GetType().FullName + "  " + MensajeInactividad);
             }
-            catch (TimeoutException q)
+            catch (TimeoutException ex)
             {
-                throw new COMException(q.GetType().FullName + "  " + MensajeInactividad);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e6)
             {
@@ -483,9 +483,9 @@ namespace KNmRsesoBD
             {
                 throw new COMException(e2.GetType().FullName + "  " + MensajeInactividad);
             }
-            catch (TimeoutException q)
+            catch (TimeoutException ex)
             {
-                throw new COMException(q.GetType().FullName + "  " + MensajeInactividad);
+                throw new COMException(ex.GetType().FullName + "  " + MensajeInactividad);
             }
             catch (Exception e3)
             {
