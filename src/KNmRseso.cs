@@ -33,7 +33,7 @@ namespace KNmRsesoBD
                 // When the service returns null, the result is turned into DBNull.Value for the
                 // COM caller; a non-null result is passed through as is.
                 var val = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if ((val) == null)
+                if (val == null)
                 {
                     return DBNull.Value;
                 }
@@ -54,7 +54,7 @@ namespace KNmRsesoBD
                 // too, that exception goes straight to the caller unwrapped.
                 InicializaServer();
                 var val = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if ((val) == null)
+                if (val == null)
                 {
                     return DBNull.Value;
                 }
@@ -67,7 +67,7 @@ namespace KNmRsesoBD
             {
                 InicializaServer();
                 var val = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if ((val) == null)
+                if (val == null)
                 {
                     return DBNull.Value;
                 }
@@ -85,7 +85,7 @@ namespace KNmRsesoBD
         public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
         {
             // A null CommandText is sent as an empty string.
-            if ((CommandText) == null)
+            if (CommandText == null)
             {
                 CommandText = "";
             }
@@ -322,7 +322,7 @@ namespace KNmRsesoBD
         {
             object[] _pDataIN;
 
-            if ((pDataIN) is DBNull)
+            if (pDataIN is DBNull)
             {
                 _pDataIN = new object[1];
                 _pDataIN[0] = "";
@@ -446,9 +446,7 @@ namespace KNmRsesoBD
             try
             {
                 object[] _pDataIN = ((object[])pDataIN);
-                int generarRMT = com.GenerarRMT(_pDataIN);
-
-                return generarRMT;
+                return com.GenerarRMT(_pDataIN);
             }
             catch (FaultException e1)
             {
